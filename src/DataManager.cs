@@ -1,0 +1,103 @@
+using System;
+using UnityEngine;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Reflection;
+using System.IO;
+
+/// <summary>
+/// Base for a MonoBehaviour that keeps one serializable value of type T and stores it as a binary
+/// file under the project's data folder.
+/// </summary>
+public abstract class DataManager<T> : MonoBehaviour
+{
+    #region VARIABLES
+    protected string _fileName;
+    protected string _fileExtension;
+    private T _resetData;
+    protected T _data;
+    #endregion
+
+    #region SETTERS & GETTERS
+    public T Data
+    {
+        get { return _data; }
+        protected set { _data = value; }
+    }
+    #endregion
+
+    public DataManager(string fileName, T data, string extension = "dat") 
+    {
+        _fileName = fileName;
+        _fileExtension = extension;
+        _data = data;
+        // Kept only as a reference, so Reset hands back this same object, including any changes
+        // made to it since construction.
+        _resetData = data;
+    }
+
+    protected T Load()
+    {
+        if (File.Exists(GetPath()))
+        {
+            BinaryFormatter bf = new BinaryFormatter();
+            // The binder restricts deserialized types to ones found in the assembly that defines
+            // T. Any other type in the file throws instead of loading.
+            bf.Binder = new SaveDataBinder();
+            FileStream stream = File.Open(GetPath(), FileMode.Open, FileAccess.Read);
+            _data = (T)bf.Deserialize(stream);
+            stream.Close();
+        }
+        // When no file exists, the current in-memory value is returned unchanged.
+        return _data;
+    }
+
+    public void Save()
+    {
+        BinaryFormatter bf = new BinaryFormatter();
+        // OpenOrCreate does not truncate, so bytes from a longer earlier save can remain after the
+        // new data.
+        FileStream stream = File.Open(GetPath(), FileMode.OpenOrCreate, FileAccess.Write);
+        bf.Serialize(stream, _data);
+        stream.Close();
+    }
+
+    public void Delete()
+    {
+        if (File.Exists(GetPath()))
+        {
+            File.Delete(GetPath());
+        }
+    }
+
+    public virtual void Reset()
+    {
+        Delete();
+        Data = _resetData;
+    }
+
+    protected string GetPath()
+    {
+        // Creates the folder on every call if it is missing, so Load, Save and Delete never hit a
+        // missing directory.
+        if (!Directory.Exists(Application.dataPath + "/Resources/States"))
+            Directory.CreateDirectory(Application.dataPath + "/Resources/States");
+
+        return string.Format("{0}/Resources/States/{1}.{2}", Application.dataPath, _fileName, _fileExtension);
+    }
+
+    private sealed class SaveDataBinder : SerializationBinder
+    {
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            Assembly dataAssembly = typeof(T).Assembly;
+            if (new AssemblyName(assemblyName).Name == dataAssembly.GetName().Name)
+            {
+                Type type = dataAssembly.GetType(typeName);
+                if (type != null)
+                    return type;
+            }
+            throw new SerializationException("Unexpected type in save data: " + typeName);
+        }
+    }
+}
