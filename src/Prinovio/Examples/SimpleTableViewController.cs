@@ -173,7 +173,7 @@ namespace Prinovio.Examples
 			if (cell == null)
 			{
 				cell = GameObject.Instantiate(m_cellPrefab);
-				cell.name = "VisibleCounterCellInstance_" + (++m_numInstancesCreated);
+				cell.gameObject.name = "VisibleCounterCellInstance_" + (++m_numInstancesCreated);
 			}
 
 			cell.SetName(SteamFriends.GetFriendPersonaName(entries[row].m_steamIDUser));
