@@ -30,6 +30,7 @@ public static class Program {
     }
 
     static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+    static bool IsNumber(string s) { float f; return float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out f); }
 
     public static void Execute(string line) {
         string[] w = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
@@ -42,9 +43,15 @@ public static class Program {
                     Engine.Run(Number(w[2]));
                     Input.SetKey(Key(w[1]), false);
                     break;
-                case "click": Click(Find(w[1]), w.Length > 3 ? new Vector2(Number(w[2]), Number(w[3])) : (Vector2?)null); break;
-                case "drag": Drag(Find(w[1]), new Vector2(Number(w[2]), Number(w[3])), new Vector2(Number(w[4]), Number(w[5]))); break;
-                case "set": SetValue(Find(w[1]), w[2]); break;
+                case "click":
+                    bool at = w.Length > 3 && IsNumber(w[w.Length - 1]) && IsNumber(w[w.Length - 2]);
+                    Click(Find(w, at ? 2 : 0), at ? new Vector2(Number(w[w.Length - 2]), Number(w[w.Length - 1])) : (Vector2?)null);
+                    break;
+                case "drag":
+                    int n = w.Length;
+                    Drag(Find(w, 4), new Vector2(Number(w[n - 4]), Number(w[n - 3])), new Vector2(Number(w[n - 2]), Number(w[n - 1])));
+                    break;
+                case "set": SetValue(Find(w, 1), w[w.Length - 1]); break;
                 case "wait": Engine.Run(Number(w[1])); break;
                 case "overlay": SteamStandIn.SetOverlay(w[1] == "on"); Engine.Frame(); break;
                 case "show": Console.Write(Show()); break;
@@ -74,7 +81,10 @@ public static class Program {
         Engine.Frame();
     }
 
-    static GameObject Find(string name) {
+    // A name may hold spaces: it is the words between the command and its trailing values.
+    static GameObject Find(string[] words, int trailing) {
+        if (words.Length < 2 + trailing) throw new IndexOutOfRangeException();
+        string name = string.Join(" ", words.Skip(1).Take(words.Length - 1 - trailing));
         GameObject go = GameObject.Find(name);
         if (go == null) throw new ArgumentException("No such object on screen: " + name);
         return go;
@@ -109,6 +119,8 @@ public static class Program {
             Console.WriteLine(go.name + " takes no clicks");
             return;
         }
+        // A scene the click loads is there at the end of this frame and has its Start in the next.
+        Engine.Frame();
         Engine.Frame();
     }
 
@@ -141,8 +153,11 @@ public static class Program {
             Canvas canvas = ui.GetComponentInParent<Canvas>();
             if (canvas != null && !canvas.enabled) continue;
             string what = null;
-            if (ui is Text t) what = "\"" + t.text + "\"";
-            else if (ui is Button b) what = "[button" + (b.interactable ? "]" : ", not interactable]");
+            if (ui is Text t && ui.GetComponentInParent<Button>() == null) what = "\"" + t.text + "\"";
+            else if (ui is Button b) {
+                Text label = b.GetComponentInChildren<Text>();
+                what = "[button \"" + label?.text + "\"" + (label != null && label.color != Color.white ? ", " + label.color : "") + (b.interactable ? "]" : ", not interactable]");
+            }
             else if (ui is Slider s) what = "[slider " + s.value.ToString("0.##", CultureInfo.InvariantCulture) + "]";
             else if (ui is Toggle g) what = "[toggle " + (g.isOn ? "on]" : "off]");
             else if (ui is Dropdown d) what = "[dropdown " + d.value + (d.options.Count > d.value ? ": " + d.options[d.value].text : "") + "]";

@@ -42,7 +42,7 @@ public abstract class DataManager<T> : MonoBehaviour
         {
             BinaryFormatter bf = new BinaryFormatter();
             // The binder restricts deserialized types to ones found in the assembly that defines
-            // T. Any other type in the file throws instead of loading.
+            // T or in the core library. Any other type in the file throws instead of loading.
             bf.Binder = new SaveDataBinder();
             FileStream stream = File.Open(GetPath(), FileMode.Open, FileAccess.Read);
             _data = (T)bf.Deserialize(stream);
@@ -90,7 +90,8 @@ public abstract class DataManager<T> : MonoBehaviour
     {
         public override Type BindToType(string assemblyName, string typeName)
         {
-            Assembly dataAssembly = typeof(T).Assembly;
+            // The core library is allowed too, for the collections that the data holds (Dictionary).
+            foreach (Assembly dataAssembly in new[] { typeof(T).Assembly, typeof(object).Assembly })
             if (new AssemblyName(assemblyName).Name == dataAssembly.GetName().Name)
             {
                 Type type = dataAssembly.GetType(typeName);
