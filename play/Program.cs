@@ -69,8 +69,8 @@ public static class Program {
 
     static KeyCode Key(string name) {
         KeyCode k;
-        if (Enum.TryParse(name, true, out k)) return k;
         if (name.Length == 1 && char.IsDigit(name[0])) return KeyCode.Alpha0 + (name[0] - '0');
+        if (!name.All(char.IsDigit) && Enum.TryParse(name, true, out k)) return k;
         throw new ArgumentException("Unknown key: " + name);
     }
 
@@ -165,6 +165,8 @@ public static class Program {
             else if (ui is RawImage raw && raw.texture != null) what = "[image " + raw.texture.width + "x" + raw.texture.height + "]";
             if (what != null) o.WriteLine("  " + ui.name + ": " + what);
         }
+        foreach (Renderer r in UnityEngine.Object.FindObjectsOfType<Renderer>())
+            if (r.sharedMaterial?.mainTexture != null) o.WriteLine("  " + r.name + ": [painted " + r.sharedMaterial.mainTexture.width + "x" + r.sharedMaterial.mainTexture.height + "]");
         GameObject player = GameObject.FindGameObjectWithTag("Player");
         if (player != null) o.WriteLine("player: " + player.transform.position);
         return o.ToString();

@@ -44,6 +44,8 @@ namespace UnityEngine {
             foreach (SceneData s in scenes.Concat(new[] { keep })) foreach (GameObject g in s.roots.ToArray()) DestroyNow(g);
             scenes.Clear(); keep.roots.Clear(); pending.Clear(); coroutines.Clear(); timedDestroys.Clear(); destroyQueue.Clear();
             active = building = null;
+            SceneManager.sceneLoadedHandlers = null;
+            SceneManager.sceneUnloadedHandlers = null;
             Time.Reset(); Input.Release(); Physics.Clear();
             Application.quitting = false;
         }
