@@ -39,6 +39,10 @@ public class BetaEndScript : MonoBehaviour
 
     public void LastCheckpoint()
     {
+        // The panel froze time; it is closed and time runs again, or the respawn never comes.
+        BetaEndPanel.SetActive(false);
+        Time.timeScale = 1;
+        GameManager.Instance.GamePaused = false;
         FindObjectOfType<BzThirdPersonRigid>().Die(DeathType.RESTART);
     }
 }
