@@ -255,6 +255,10 @@ public class SoundManager : MonoBehaviour
             }
         }
 
+        // As in EmptyQueue: a running PlayQueue would dequeue from the new queue and leave the
+        // narration stuck.
+        StopAllCoroutines();
+        _activeClip = null;
         _queue = new Queue<AudioClip>();
         _sources.Clear();
         AddMissingAudioSources();

@@ -349,21 +349,18 @@ namespace UnityEngine {
 
     public static class Time {
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static int frameCount { get; private set; }
         public static float timeScale = 1;
         public static float fixedDeltaTime = 0.02f;
         static float frameDelta;
         // Inside FixedUpdate deltaTime is the fixed step, as in the engine.
         public static float deltaTime => Engine.inFixed ? fixedDeltaTime : frameDelta;
-        public static float unscaledDeltaTime => Engine.FrameTime;
 
         internal static void BeginFrame() {
             frameCount++;
             frameDelta = Engine.FrameTime * timeScale;
             time += frameDelta;
-            unscaledTime += Engine.FrameTime;
         }
-        internal static void Reset() { time = unscaledTime = 0; frameCount = 0; timeScale = 1; frameDelta = 0; }
+        internal static void Reset() { time = 0; frameCount = 0; timeScale = 1; frameDelta = 0; }
     }
 }

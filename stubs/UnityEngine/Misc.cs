@@ -6,11 +6,7 @@ using System;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-    public class Light : Behaviour {
-        public Color color = Color.white;
-        public float intensity = 1f;
-        public float range = 10f;
-    }
+    public class Light : Behaviour { }
 
     public class Animator : Behaviour {
         readonly Dictionary<string, bool> _bools = new Dictionary<string, bool>();
@@ -39,10 +35,6 @@ namespace UnityEngine {
 
         public void Play() {
             isPlaying = true;
-        }
-
-        public void Stop() {
-            isPlaying = false;
         }
     }
 
@@ -215,18 +207,9 @@ namespace UnityEngine {
     // Unity's file types for audio, with Unity's values.
     public enum AudioType {
         UNKNOWN = 0,
-        ACC = 1,
-        AIFF = 2,
-        IT = 10,
-        MOD = 12,
         MPEG = 13,
         OGGVORBIS = 14,
-        S3M = 17,
         WAV = 20,
-        XM = 21,
-        XMA = 22,
-        VAG = 23,
-        AUDIOQUEUE = 24,
     }
 
     public sealed class AudioClip : Object {
@@ -259,7 +242,6 @@ namespace UnityEngine {
 
         // What PlayOneShot was last given, for showing; one-shots do not change isPlaying or time.
         public AudioClip LastOneShot { get; private set; }
-        public float LastOneShotVolumeScale { get; private set; }
 
         // Changing the clip stops the source.
         public AudioClip clip {
@@ -306,14 +288,9 @@ namespace UnityEngine {
             if (_playing) _paused = true;
         }
 
-        public void UnPause() {
-            _paused = false;
-        }
-
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f) {
             if (clip == null) return;
             LastOneShot = clip;
-            LastOneShotVolumeScale = volumeScale;
         }
 
         // Called by the engine once a frame with the game's delta time.
@@ -357,7 +334,5 @@ namespace UnityEngine.Rendering {
     public enum ShadowCastingMode {
         Off,
         On,
-        TwoSided,
-        ShadowsOnly,
     }
 }

@@ -139,7 +139,6 @@ namespace UnityEngine {
         public void StopCoroutine(IEnumerator routine) {
             foreach (Coroutine c in Engine.coroutines.Where(c => c.owner == this && c.routine == routine)) c.done = true;
         }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
         public void StopAllCoroutines() {
             foreach (Coroutine c in Engine.coroutines.Where(c => ReferenceEquals(c.owner, this))) c.done = true;
         }
@@ -169,10 +168,5 @@ namespace UnityEngine {
         readonly Func<bool> predicate;
         public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
         public override bool keepWaiting => !predicate();
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class RequireComponent : Attribute {
-        public RequireComponent(Type type) { }
     }
 }

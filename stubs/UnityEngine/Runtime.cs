@@ -15,7 +15,6 @@ namespace UnityEngine.SceneManagement {
         internal Scene(SceneData data) { this.data = data; }
         public string name => data?.name;
         public bool isLoaded => data != null && data.loaded;
-        public bool IsValid() { return data != null; }
     }
 
     public static class SceneManager {
@@ -87,7 +86,6 @@ namespace UnityEngine {
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
         public static bool GetKeyDown(string name) { return down.Contains(KeyOf(name)); }
         public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
-        public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
 
         // Unity's key names: "a", "1", "return", "escape", "space", "up", "left".
         static KeyCode KeyOf(string name) {

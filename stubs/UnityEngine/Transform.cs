@@ -1,10 +1,9 @@
 // Plain stand-in for Unity's Transform and RectTransform, written for this project: a parent/child
 // hierarchy with positions and rotations through the parents (no scale).
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-    public class Transform : Component, IEnumerable {
+    public class Transform : Component {
         internal Transform _parent;
         internal readonly List<Transform> children = new List<Transform>();
         public Vector3 localPosition;
@@ -15,7 +14,6 @@ namespace UnityEngine {
         public Transform root => _parent == null ? this : _parent.root;
         public int childCount => children.Count;
         public Transform GetChild(int index) { return children[index]; }
-        public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
         public Transform Find(string n) {
             foreach (Transform c in children) if (c.name == n) return c;
@@ -30,15 +28,11 @@ namespace UnityEngine {
             get { return _parent == null ? localRotation : _parent.rotation * localRotation; }
             set { localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value; }
         }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 forward => rotation * Vector3.forward;
         public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
 
         public Vector3 TransformPoint(Vector3 p) { return position + rotation * p; }
         public Vector3 InverseTransformPoint(Vector3 p) { return Quaternion.Inverse(rotation) * (p - position); }
-        public void LookAt(Vector3 target) { rotation = Quaternion.LookRotation(target - position); }
-        public void LookAt(Transform target) { LookAt(target.position); }
 
         public void SetParent(Transform p, bool worldPositionStays = true) {
             Vector3 pos = position;

@@ -124,26 +124,7 @@ namespace UnityEngine.EventSystems {
     public abstract class UIBehaviour : MonoBehaviour { }
 
     public class EventSystem : UIBehaviour {
-        static readonly List<EventSystem> _systems = new List<EventSystem>();
-
-        // The first enabled event system, as in Unity; setting it moves that one to the front.
-        public static EventSystem current {
-            get { return _systems.Count > 0 ? _systems[0] : null; }
-            set {
-                if (value == null) return;
-                _systems.Remove(value);
-                _systems.Insert(0, value);
-            }
-        }
-
-        // Lifecycle messages, called by the engine by name.
-        protected virtual void OnEnable() {
-            if (!_systems.Contains(this)) _systems.Add(this);
-        }
-
-        protected virtual void OnDisable() {
-            _systems.Remove(this);
-        }
+        public static EventSystem current { get; set; }
     }
 
     public class BaseEventData {
@@ -164,7 +145,6 @@ namespace UnityEngine.EventSystems {
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
         public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
         public InputButton button { get; set; }
     }
 }
@@ -179,9 +159,6 @@ namespace UnityEngine {
             get { return _alpha; }
             set { _alpha = Mathf.Clamp(value, 0f, 1f); }
         }
-
-        public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
     }
 }
 
@@ -238,11 +215,10 @@ namespace UnityEngine.UI {
         public class SliderEvent : UnityEvent<float> { }
 
         float _minValue, _maxValue = 1f, _value;
-        bool _wholeNumbers;
 
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
 
-        // Changing the range or wholeNumbers re-clamps the value, which may raise onValueChanged.
+        // Changing the range re-clamps the value, which may raise onValueChanged.
         public float minValue {
             get { return _minValue; }
             set { if (_minValue != value) { _minValue = value; Set(_value, true); } }
@@ -253,23 +229,13 @@ namespace UnityEngine.UI {
             set { if (_maxValue != value) { _maxValue = value; Set(_value, true); } }
         }
 
-        public bool wholeNumbers {
-            get { return _wholeNumbers; }
-            set { if (_wholeNumbers != value) { _wholeNumbers = value; Set(_value, true); } }
-        }
-
         public virtual float value {
-            get { return _wholeNumbers ? Mathf.Round(_value) : _value; }
+            get { return _value; }
             set { Set(value, true); }
-        }
-
-        public virtual void SetValueWithoutNotify(float input) {
-            Set(input, false);
         }
 
         protected virtual void Set(float input, bool sendCallback) {
             float v = Mathf.Clamp(input, _minValue, _maxValue);
-            if (_wholeNumbers) v = Mathf.Round(v);
             if (v == _value) return;
             _value = v;
             if (sendCallback) onValueChanged.Invoke(v);
@@ -287,10 +253,6 @@ namespace UnityEngine.UI {
         public bool isOn {
             get { return _isOn; }
             set { Set(value, true); }
-        }
-
-        public void SetIsOnWithoutNotify(bool value) {
-            Set(value, false);
         }
 
         void Set(bool value, bool sendCallback) {
@@ -334,10 +296,6 @@ namespace UnityEngine.UI {
         public int value {
             get { return _value; }
             set { Set(value, true); }
-        }
-
-        public void SetValueWithoutNotify(int input) {
-            Set(input, false);
         }
 
         // With no options the value is left alone, as in Unity. The value is not re-clamped when
