@@ -161,8 +161,7 @@ namespace Steamworks {
 
         public static SteamAPICall_t UploadLeaderboardScore(SteamLeaderboard_t hSteamLeaderboard,
             ELeaderboardUploadScoreMethod eLeaderboardUploadScoreMethod, int nScore, int[] pScoreDetails, int cScoreDetailsCount) {
-            return SteamStandIn.Answer(SteamStandIn.Upload(hSteamLeaderboard, SteamStandIn.UserId,
-                eLeaderboardUploadScoreMethod, nScore, pScoreDetails, cScoreDetailsCount));
+            return SteamStandIn.Answer(SteamStandIn.Upload(hSteamLeaderboard, SteamStandIn.UserId, eLeaderboardUploadScoreMethod, nScore));
         }
 
         public static SteamAPICall_t DownloadLeaderboardEntries(SteamLeaderboard_t hSteamLeaderboard,
@@ -174,14 +173,6 @@ namespace Steamworks {
                     first = nRangeStart;
                     last = nRangeEnd;
                     break;
-                case ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobalAroundUser: {
-                    int own = ranked.FindIndex(e => e.User == SteamStandIn.UserId);
-                    if (own >= 0) {
-                        first = own + 1 + nRangeStart;
-                        last = own + 1 + nRangeEnd;
-                    }
-                    break;
-                }
                 case ELeaderboardDataRequest.k_ELeaderboardDataRequestFriends:
                     // The user has no friends here, so only the user's own entry (range ignored).
                     return SteamStandIn.Download(hSteamLeaderboard, ranked.Where(e => e.User == SteamStandIn.UserId));
@@ -211,11 +202,8 @@ namespace Steamworks {
             }
             SteamStandIn.Entry row = rows[index];
             pLeaderboardEntry = new LeaderboardEntry_t {
-                m_steamIDUser = row.User, m_nGlobalRank = row.Rank, m_nScore = row.Score, m_cDetails = row.Details.Length
+                m_steamIDUser = row.User, m_nGlobalRank = row.Rank, m_nScore = row.Score
             };
-            if (pDetails != null) {
-                Array.Copy(row.Details, pDetails, Math.Min(row.Details.Length, Math.Min(cDetailsMax, pDetails.Length)));
-            }
             return true;
         }
     }
@@ -228,13 +216,11 @@ namespace Steamworks {
         internal sealed class Entry {
             public CSteamID User;
             public int Score;
-            public int[] Details;
             public long Order; // when the score was set; earlier wins a tie
             public int Rank;   // filled in on download
         }
 
         private const ulong FirstAccountId = 76561197960265729UL; // first individual Steam id
-        private const int DetailsMax = 64;
 
         internal static readonly string UserName = Environment.UserName;
         internal static readonly CSteamID UserId = new CSteamID(FirstAccountId);
@@ -257,8 +243,7 @@ namespace Steamworks {
 
         /// <summary>Uploads a score with KeepBest as the named user (made known if new).</summary>
         public static void UploadAs(string userName, string board, int score) {
-            Upload(FindOrCreateBoard(board), IdOf(userName),
-                ELeaderboardUploadScoreMethod.k_ELeaderboardUploadScoreMethodKeepBest, score, null, 0);
+            Upload(FindOrCreateBoard(board), IdOf(userName), ELeaderboardUploadScoreMethod.k_ELeaderboardUploadScoreMethodKeepBest, score);
         }
 
         /// <summary>Forgets all boards, pending results and users other than the signed-in one.</summary>
@@ -311,7 +296,7 @@ namespace Steamworks {
         }
 
         internal static LeaderboardScoreUploaded_t Upload(SteamLeaderboard_t handle, CSteamID user,
-            ELeaderboardUploadScoreMethod method, int score, int[] details, int detailsCount) {
+            ELeaderboardUploadScoreMethod method, int score) {
             LeaderboardScoreUploaded_t result = new LeaderboardScoreUploaded_t { m_hSteamLeaderboard = handle, m_nScore = score };
             Dictionary<CSteamID, Entry> board = Board(handle);
             if (board == null) {
@@ -324,12 +309,7 @@ namespace Steamworks {
             bool replace = !had || (method == ELeaderboardUploadScoreMethod.k_ELeaderboardUploadScoreMethodForceUpdate
                 ? score != entry.Score : score < entry.Score);
             if (replace) {
-                int count = details == null ? 0 : Math.Max(0, Math.Min(Math.Min(detailsCount, details.Length), DetailsMax));
-                int[] kept = new int[count];
-                if (count > 0) {
-                    Array.Copy(details, kept, count);
-                }
-                board[user] = new Entry { User = user, Score = score, Details = kept, Order = ++s_order };
+                board[user] = new Entry { User = user, Score = score, Order = ++s_order };
             }
             result.m_bSuccess = 1;
             result.m_bScoreChanged = (byte)(replace ? 1 : 0);
@@ -339,7 +319,7 @@ namespace Steamworks {
 
         internal static SteamAPICall_t Download(SteamLeaderboard_t handle, IEnumerable<Entry> rows) {
             // A snapshot, so later uploads do not change what was downloaded.
-            Entry[] snapshot = rows.Select(e => new Entry { User = e.User, Score = e.Score, Details = e.Details, Order = e.Order, Rank = e.Rank }).ToArray();
+            Entry[] snapshot = rows.Select(e => new Entry { User = e.User, Score = e.Score, Order = e.Order, Rank = e.Rank }).ToArray();
             ulong entriesHandle = ++s_lastHandle;
             Downloads[entriesHandle] = snapshot;
             return Answer(new LeaderboardScoresDownloaded_t {
