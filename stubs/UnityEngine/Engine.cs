@@ -302,10 +302,8 @@ namespace UnityEngine {
         }
 
         static GameObject CopyTree(GameObject src, Transform parent, Dictionary<Object, Object> map) {
-            SceneData b = building; SceneData a = active;
-            building = null; active = null;
-            var go = new GameObject(src.name, src.transform is RectTransform ? new[] { typeof(RectTransform) } : new Type[0]);
-            building = b; active = a;
+            // Made outside any scene; Clone places the copy's root.
+            GameObject go = Prefab(new GameObject(src.name, src.transform is RectTransform ? new[] { typeof(RectTransform) } : new Type[0]));
             go.tag = src.tag; go.layer = src.layer; go.active = src.active;
             map[src] = go;
             map[src.transform] = go.transform;
