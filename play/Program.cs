@@ -163,6 +163,7 @@ public static class Program {
             else if (ui is Dropdown d) what = "[dropdown " + d.value + (d.options.Count > d.value ? ": " + d.options[d.value].text : "") + "]";
             else if (ui is Image im) what = "[image fill " + im.fillAmount.ToString("0.##", CultureInfo.InvariantCulture) + "]";
             else if (ui is RawImage raw && raw.texture != null) what = "[image " + raw.texture.width + "x" + raw.texture.height + "]";
+            else if (ui is RawImage plain && plain.color != Color.white) what = "[colour " + plain.color + "]";
             if (what != null) o.WriteLine("  " + ui.name + ": " + what);
         }
         foreach (Renderer r in UnityEngine.Object.FindObjectsOfType<Renderer>())

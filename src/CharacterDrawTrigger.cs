@@ -18,14 +18,13 @@ public class CharacterDrawTrigger : MonoBehaviour, IPointerClickHandler
     public void OnPointerClick(PointerEventData eventData)
     {
         SceneManager.LoadScene("Draw", LoadSceneMode.Additive);
-        // These handlers are added on every click and never removed, so each further click adds
-        // another copy.
         SceneManager.sceneLoaded += SceneManager_sceneLoaded;
         SceneManager.sceneUnloaded += SceneManager_unloadScene;
     }
 
     private void SceneManager_unloadScene(Scene arg0)
     {
+        SceneManager.sceneUnloaded -= SceneManager_unloadScene;
         CharacterDrawTrigger[] options = transform.parent.gameObject.GetComponentsInChildren<CharacterDrawTrigger>();
         foreach (CharacterDrawTrigger option in options)
         {
@@ -35,6 +34,7 @@ public class CharacterDrawTrigger : MonoBehaviour, IPointerClickHandler
 
     private void SceneManager_sceneLoaded(Scene scene, LoadSceneMode arg1)
     {
+        SceneManager.sceneLoaded -= SceneManager_sceneLoaded;
         FindObjectOfType<DrawTexture>().InitialiseCanvas(data);
         // First throws if no player dummy is present.
         _dummy = FindObjectsOfType<DummySelect>().ToList().First(x => x.Type == DummyType.PlayerDummy);

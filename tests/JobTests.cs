@@ -99,7 +99,7 @@ public class JobTests : GameTest {
     static Vector2 Size(string name) { return ((RectTransform)GameObject.Find(name).transform).sizeDelta; }
 
     [Fact]
-    public void Painted_and_saved_head_shows_in_its_preview_at_half_the_cropped_size() {
+    public void Painted_parts_show_in_their_previews_at_half_the_cropped_size_each_on_its_own_background() {
         ToSelection();
         Do("press D", "wait 0.3", "press E", "press Return", "click TorsoPreview");
         Assert.Equal(new Vector2(256, 512), Size("DrawCanvas"));
@@ -109,14 +109,28 @@ public class JobTests : GameTest {
 
         Do("click HeadPreview");
         Assert.Equal(new Vector2(256, 256), Size("DrawCanvas"));
-        Do("drag DrawCanvas 10 10 100 100", "click Save");
+        Do("click Blue", "click Background", "drag DrawCanvas 10 10 100 100", "click Save");
         Assert.DoesNotContain("Draw", Scenes());
         Assert.Equal("[image 49x49]", Shown("HeadPreview"));
         Assert.Equal(new Vector2(24, 24), Size("HeadPreview"));
         Assert.True(File.Exists(Path.Combine(States, "PlayerDummy.dat")));
-        Do("click Done", "press E", "press Return");
+
+        // The next part starts on its own background and keeps it.
+        Do("click TorsoPreview");
+        Assert.Null(Shown("TransparentBackground"));
+        Do("drag DrawCanvas 10 10 100 100", "click Save");
+        DummySelect painted = UnityEngine.Object.FindObjectsOfType<DummySelect>().First(d => d.Type == DummyType.PlayerDummy);
+        Assert.Equal(Color.blue, painted.GetDataByBodyPart(BodyPart.Head).GetBackground());
+        Assert.Equal(Color.white, painted.GetDataByBodyPart(BodyPart.Torso).GetBackground());
+
+        TextWriter console = Console.Out;
+        var log = new StringWriter();
+        Console.SetOut(log);
+        try { Do("click Done", "press E", "press Return", "click Done"); } finally { Console.SetOut(console); }
+        Assert.DoesNotContain("Exception", log.ToString());
+        Do("press E", "press Return");
         Assert.Equal("[painted 98x49]", Shown("Head"));
-        Assert.Null(Shown("Torso"));
+        Assert.Equal("[painted 98x49]", Shown("Torso"));
     }
 
     [Fact]

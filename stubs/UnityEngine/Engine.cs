@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine.SceneManagement;
+using UnityEngine.Events;
 
 namespace UnityEngine {
     internal sealed class SceneData {
@@ -109,7 +110,8 @@ namespace UnityEngine {
             try { builders[name](); } finally { building = null; }
             scene.loaded = true;
             foreach (GameObject g in scene.roots.ToArray()) Activate(g);
-            Raise(SceneManager.sceneLoadedHandlers, new Scene(scene), mode);
+            UnityAction<Scene, LoadSceneMode> loaded = SceneManager.sceneLoadedHandlers;
+            if (loaded != null) Call(() => loaded(new Scene(scene), mode));
         }
 
         internal static void Unload(SceneData scene) {
@@ -118,12 +120,8 @@ namespace UnityEngine {
             scene.loaded = false;
             scenes.Remove(scene);
             if (active == scene) active = scenes.FirstOrDefault();
-            Raise(SceneManager.sceneUnloadedHandlers, new Scene(scene));
-        }
-
-        static void Raise(Delegate handlers, params object[] args) {
-            if (handlers == null) return;
-            foreach (Delegate d in handlers.GetInvocationList()) Call(() => d.DynamicInvoke(args));
+            UnityAction<Scene> unloaded = SceneManager.sceneUnloadedHandlers;
+            if (unloaded != null) Call(() => unloaded(new Scene(scene)));
         }
 
         internal static void Adopt(GameObject go) {
