@@ -12,6 +12,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using WelnoLio.RagdollTemplate.Scripts.Tools;
 
 public static class Program {
     public static int Main(string[] args) {
@@ -170,6 +171,9 @@ public static class Program {
             if (r.sharedMaterial?.mainTexture != null) o.WriteLine("  " + r.name + ": [painted " + r.sharedMaterial.mainTexture.width + "x" + r.sharedMaterial.mainTexture.height + "]");
         GameObject player = GameObject.FindGameObjectWithTag("Player");
         if (player != null) o.WriteLine("player: " + player.transform.position);
+        BzFreeLookCam rig = UnityEngine.Object.FindObjectOfType<BzFreeLookCam>();
+        if (rig?.Pivot != null && Camera.main != null)
+            o.WriteLine("camera: " + Vector3.Distance(Camera.main.transform.position, rig.Pivot.position).ToString("0.00", CultureInfo.InvariantCulture) + " m from the pivot");
         return o.ToString();
     }
 }

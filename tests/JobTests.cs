@@ -27,6 +27,8 @@ public class JobTests : GameTest {
         Do("click Continue");
         Assert.Contains(global::Scenes.Level, Scenes());
         Near(new Vector3(-26.4f, 1, 7), Player.transform.position);
+        Do("press Escape", "click LastCheckpoint", "wait 2");
+        Near(new Vector3(-26.4f, 1, 7), Player.transform.position);
 
         Start();
         Do("click Play");
@@ -48,6 +50,7 @@ public class JobTests : GameTest {
         int hour = DateTime.Now.Hour;
         Assert.Equal(new[] { hour < 12 ? "001-1" : hour < 18 ? "001-2" : "001-3", "002", "003" }, heard);
         Assert.Null(Shown("Logo"));
+        Assert.Null(Shown("Skip"));
         Assert.NotNull(Shown("ChooseHint"));
         Do("wait 2");
         Near(new Vector3(-34, 2.12f, -9.31f), GameObject.Find("Main Camera").transform.position, 0.05f);
@@ -133,8 +136,10 @@ public class JobTests : GameTest {
         Assert.Equal("[painted 98x49]", Shown("Torso"));
     }
 
+    static float Behind(BzFreeLookCam cam) { return Vector3.Distance(Camera.main.transform.position, cam.Pivot.position); }
+
     [Fact]
-    public void Walking_follows_the_camera_and_a_camera_zone_changes_then_restores_the_view() {
+    public void Walking_follows_the_camera_and_a_camera_zone_moves_the_camera_out_then_back() {
         ToLevel();
         BzFreeLookCam cam = UnityEngine.Object.FindObjectOfType<BzFreeLookCam>();
         RectTransform lantern = (RectTransform)GameObject.FindGameObjectWithTag("PlayerLight").transform;
@@ -146,15 +151,22 @@ public class JobTests : GameTest {
         Near(p + new Vector3(0, 13, -20), GameObject.Find("Snow").transform.position);
         Near(p + new Vector3(0, 13, -20), GameObject.Find("SceneLight").transform.position);
         Near(Player.transform.GetChild(1).position, cam.transform.position);
+        Assert.Equal(6, Behind(cam), 2);
 
         Do("hold W 0.5");
         Assert.Equal(5, cam.MinDistanceTarget);
         Assert.Equal(8, cam.MaxDistanceTarget);
         Assert.Equal(new Vector2(6, 6), lantern.sizeDelta);
+        Do("wait 0.5");
+        Assert.InRange(Behind(cam), 6.5f, 7.5f);
+        Do("wait 0.6");
+        Assert.Equal(8, Behind(cam), 2);
         Do("hold W 1", "wait 1.6");
         Assert.Equal(3, cam.MinDistanceTarget);
         Assert.Equal(6, cam.MaxDistanceTarget);
         Assert.Equal(new Vector2(4, 4), lantern.sizeDelta);
+        Do("wait 1");
+        Assert.Equal(6, Behind(cam), 2);
         Assert.Equal("[image fill 0]", Shown("LanternGauge"));
 
         // Turned to look along +x, the same key walks along +x.

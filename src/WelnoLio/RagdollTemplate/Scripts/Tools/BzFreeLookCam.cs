@@ -56,9 +56,8 @@ namespace WelnoLio.RagdollTemplate.Scripts.Tools
 			{
 				return;
 			}
-			float distance = Mathf.Clamp(Vector3.Distance(_cameraTransform.position, Pivot.position), MinDistance, MaxDistance);
 			Vector3 direction = (-transform.forward + Vector3.up * HeightRatio).normalized;
-			_cameraTransform.position = Pivot.position + direction * distance;
+			_cameraTransform.position = Pivot.position + direction * MaxDistance;
 			_cameraTransform.rotation = Quaternion.LookRotation(Pivot.position - _cameraTransform.position);
 		}
 	}
