@@ -25,6 +25,7 @@ public static class Program {
 
     public static void Start(string dataPath) {
         Engine.Reset();
+        SteamStandIn.Reset();
         Application.dataPath = dataPath;
         Scenes.Register();
         Engine.Start("MainMenu");

@@ -59,6 +59,12 @@ public abstract class GameTest : IDisposable {
         using (FileStream s = File.Create(Path.Combine(States, file))) new BinaryFormatter().Serialize(s, data);
     }
 
+    // Entries that other users' runs left in the Steam stand-in's file: player1, player2, ...
+    protected void OthersOnBoard(params int[] scores) {
+        Directory.CreateDirectory(Dir);
+        File.WriteAllLines(Path.Combine(Dir, "Leaderboards.txt"), scores.Select((s, i) => "Highscores\tplayer" + (i + 1) + "\t" + s));
+    }
+
     protected void SavedAt(Region checkpoint) {
         WriteSave("TDEGameState.dat", new GameStateData { IntroFinished = true, Checkpoint = checkpoint });
     }

@@ -181,7 +181,6 @@ public class JobTests : GameTest {
 
     [Fact]
     public void Waypoints_save_the_checkpoint_and_the_end_uploads_the_time_and_opens_the_end_panel() {
-        SteamStandIn.Reset();
         ToLevel();
         Assert.False(RegionOn(Region.MountainStart));
         Do("hold W 3.5");
@@ -338,18 +337,25 @@ public class JobTests : GameTest {
     static bool Red(string button) { return Shown(button).Contains("RGBA(1.000, 0.000, 0.000"); }
 
     [Fact]
-    public void Leaderboard_pages_ten_rows_and_shows_the_own_entry_and_friends() {
-        SteamStandIn.Reset();
-        for (int i = 1; i <= 24; i++) SteamStandIn.UploadAs("player" + i, "Highscores", 60000 + i * 1000);
-        SteamStandIn.UploadAs(Environment.UserName, "Highscores", 75500);
+    public void Leaderboard_shows_the_last_runs_time_among_other_users_ten_rows_a_page_and_friends() {
+        int[] others = Enumerable.Range(1, 24).Select(i => 60000 + i * 1000).ToArray();
+        OthersOnBoard(others);
+        WriteSave("TDEGameState.dat", new GameStateData { IntroFinished = true, Checkpoint = Region.MountainDown, Timer = 75000 });
         Start();
+        Do("click Continue", "hold W 4");
+        Assert.NotNull(Shown("EndText"));
+        int score = Mathf.CeilToInt(GameState.Instance.Data.Timer);
+
+        Start(); // the next run
         Do("click Leaderboard", "wait 1.1");
         Assert.Equal("\"Page 1/3\"", Shown("PagesText"));
         Assert.True(Red("Global"));
         Assert.False(Red("Friends"));
         Assert.Equal(Enumerable.Range(1, 10), Ranks());
         VisibleCounterCell own = Find<VisibleCounterCell>("OwnEntry");
-        Assert.Equal(new[] { "16", Environment.UserName, "01:15:500" }, new[] { own.number.text, own.name.text, own.score.text });
+        int rank = 1 + others.Count(o => o < score);
+        Assert.Equal(new[] { rank.ToString(), Environment.UserName, string.Format("{0:00}:{1:00}:{2:000}", score / 60000, score % 60000 / 1000, score % 1000) },
+            new[] { own.number.text, own.name.text, own.score.text });
 
         Do("click Next");
         Assert.Equal("\"Page 2/3\"", Shown("PagesText"));
@@ -364,7 +370,7 @@ public class JobTests : GameTest {
         Assert.True(Red("Friends"));
         Assert.False(Red("Global"));
         Assert.Null(Shown("PagesText"));
-        Assert.Equal(new[] { 16 }, Ranks());
+        Assert.Equal(new[] { rank }, Ranks());
     }
 
     static Transform[] Named(string name) {

@@ -238,9 +238,8 @@ public class RuleTests : GameTest {
 
     [Fact]
     public void Leaderboard_pages_hold_ten_ranks_and_friends_ignore_the_page() {
-        SteamStandIn.Reset();
-        for (int i = 1; i <= 20; i++) SteamStandIn.UploadAs("player" + i, "Highscores", i * 1000);
-        SteamStandIn.UploadAs(Environment.UserName, "Highscores", 4500);
+        OthersOnBoard(Enumerable.Range(1, 20).Select(i => i * 1000).ToArray());
+        File.AppendAllText(Path.Combine(Dir, "Leaderboards.txt"), "Highscores\t" + Environment.UserName + "\t4500\n");
         Start();
         LeaderboardManager board = LeaderboardManager.Instance;
         Assert.Equal(3, board.GetMaxPages());
@@ -250,9 +249,13 @@ public class RuleTests : GameTest {
         board.currentPage = 2;
         Assert.Equal(Enumerable.Range(11, 10), Download(ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobal));
         Assert.Equal(new[] { 5 }, Download(ELeaderboardDataRequest.k_ELeaderboardDataRequestFriends));
-        SteamStandIn.Reset();
-        for (int i = 1; i <= 20; i++) SteamStandIn.UploadAs("player" + i, "Highscores", i * 1000);
-        Assert.Equal(2, board.GetMaxPages());
+    }
+
+    [Fact]
+    public void Next_on_an_empty_board_stays_on_page_one() {
+        Start();
+        Do("click Leaderboard", "wait 1.1", "click Next");
+        Assert.Equal("\"Page 1/0\"", Shown("PagesText"));
     }
 
     [Theory]

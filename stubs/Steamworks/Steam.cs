@@ -1,8 +1,12 @@
 // Plain stand-in for Steam (Steamworks.NET's API), written for this project: there is no Steam
-// client, overlay or server. Leaderboards are kept in memory and every call answers at once.
+// client, overlay or server. Leaderboards are kept in one file under the data folder
+// (Leaderboards.txt: board, user name and score, tab-separated, one entry a line) and every call
+// answers at once.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using UnityEngine;
 
 /// <summary>Steam is always "up" in the stand-in.</summary>
 public static class SteamManager {
@@ -209,8 +213,8 @@ namespace Steamworks {
     }
 
     /// <summary>
-    /// Not part of Steam's API: controls for the game's start program and tests, and the
-    /// in-memory state behind the stand-in.
+    /// Not part of Steam's API: controls for the game's start program and tests, and the state
+    /// behind the stand-in.
     /// </summary>
     public static class SteamStandIn {
         internal sealed class Entry {
@@ -241,12 +245,12 @@ namespace Steamworks {
             Callback<GameOverlayActivated_t>.Dispatch(new GameOverlayActivated_t { m_bActive = (byte)(active ? 1 : 0) });
         }
 
-        /// <summary>Uploads a score with KeepBest as the named user (made known if new).</summary>
-        public static void UploadAs(string userName, string board, int score) {
-            Upload(FindOrCreateBoard(board), IdOf(userName), ELeaderboardUploadScoreMethod.k_ELeaderboardUploadScoreMethodKeepBest, score);
-        }
+        private static string Store => Path.Combine(Application.dataPath, "Leaderboards.txt");
 
-        /// <summary>Forgets all boards, pending results and users other than the signed-in one.</summary>
+        /// <summary>
+        /// Forgets all boards, pending results and users other than the signed-in one, as a new
+        /// program start does; a board is read again from the file when next found.
+        /// </summary>
         public static void Reset() {
             BoardNames.Clear();
             Boards.Clear();
@@ -271,10 +275,26 @@ namespace Steamworks {
             int index = BoardNames.IndexOf(name);
             if (index < 0) {
                 BoardNames.Add(name);
-                Boards.Add(new Dictionary<CSteamID, Entry>());
+                Dictionary<CSteamID, Entry> board = new Dictionary<CSteamID, Entry>();
+                Boards.Add(board);
                 index = BoardNames.Count - 1;
+                foreach (string[] line in Lines().Where(l => l[0] == name)) {
+                    CSteamID user = IdOf(line[1]);
+                    board[user] = new Entry { User = user, Score = int.Parse(line[2]), Order = ++s_order };
+                }
             }
             return new SteamLeaderboard_t((ulong)index + 1);
+        }
+
+        private static IEnumerable<string[]> Lines() {
+            return File.Exists(Store) ? File.ReadAllLines(Store).Select(l => l.Split('\t')).Where(l => l.Length == 3) : new string[0][];
+        }
+
+        /// <summary>Writes the board's entries in the order they were set, with the file's other boards.</summary>
+        private static void Save(string name, Dictionary<CSteamID, Entry> board) {
+            Directory.CreateDirectory(Application.dataPath);
+            File.WriteAllLines(Store, Lines().Where(l => l[0] != name).Select(l => string.Join("\t", l))
+                .Concat(board.Values.OrderBy(e => e.Order).Select(e => name + "\t" + Names[e.User.m_SteamID] + "\t" + e.Score)));
         }
 
         private static Dictionary<CSteamID, Entry> Board(SteamLeaderboard_t handle) {
@@ -310,6 +330,7 @@ namespace Steamworks {
                 ? score != entry.Score : score < entry.Score);
             if (replace) {
                 board[user] = new Entry { User = user, Score = score, Order = ++s_order };
+                Save(BoardNames[(int)handle.m_SteamLeaderboard - 1], board);
             }
             result.m_bSuccess = 1;
             result.m_bScoreChanged = (byte)(replace ? 1 : 0);

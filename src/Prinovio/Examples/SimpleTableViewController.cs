@@ -101,7 +101,7 @@ namespace Prinovio.Examples
 		{
 			// The page is clamped to 1..GetMaxPages(), and the request reuses the current board
 			// type.
-			LeaderboardManager.Instance.currentPage = System.Math.Min(LeaderboardManager.Instance.GetMaxPages(), LeaderboardManager.Instance.currentPage + 1);
+			LeaderboardManager.Instance.currentPage = System.Math.Max(1, System.Math.Min(LeaderboardManager.Instance.GetMaxPages(), LeaderboardManager.Instance.currentPage + 1));
 
 			LeaderboardManager.Instance.GetLeaderboard(OnLeaderboardFindScores, LeaderboardManager.Instance.currentActiveLeaderboardType);
 
