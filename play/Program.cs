@@ -2,7 +2,7 @@
 // runs the frames at a fixed 60 a second of game time and feeds typed input, one command a line:
 //   press KEY | hold KEY SECONDS | click NAME [X Y] | drag NAME X1 Y1 X2 Y2 | set NAME VALUE
 //   wait SECONDS | overlay on|off | show | quit
-// Save data and settings go under the data folder: the first argument, else Data beside the program.
+// Save data, settings and leaderboards go under the data folder: the first argument, else Data beside the program.
 using System;
 using System.Globalization;
 using System.IO;

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine.SceneManagement;
-using UnityEngine.Events;
 
 namespace UnityEngine {
     internal sealed class SceneData {
@@ -110,8 +109,7 @@ namespace UnityEngine {
             try { builders[name](); } finally { building = null; }
             scene.loaded = true;
             foreach (GameObject g in scene.roots.ToArray()) Activate(g);
-            UnityAction<Scene, LoadSceneMode> loaded = SceneManager.sceneLoadedHandlers;
-            if (loaded != null) Call(() => loaded(new Scene(scene), mode));
+            Call(() => SceneManager.sceneLoadedHandlers?.Invoke(new Scene(scene), mode));
         }
 
         internal static void Unload(SceneData scene) {
@@ -120,8 +118,7 @@ namespace UnityEngine {
             scene.loaded = false;
             scenes.Remove(scene);
             if (active == scene) active = scenes.FirstOrDefault();
-            UnityAction<Scene> unloaded = SceneManager.sceneUnloadedHandlers;
-            if (unloaded != null) Call(() => unloaded(new Scene(scene)));
+            Call(() => SceneManager.sceneUnloadedHandlers?.Invoke(new Scene(scene)));
         }
 
         internal static void Adopt(GameObject go) {
