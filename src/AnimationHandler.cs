@@ -61,8 +61,8 @@ public class AnimationHandler : MonoBehaviour {
         // Subscribed before the additive load starts in EnableImage, so the loaded event for the
         // level scene is not missed.
         SceneManager.sceneLoaded += SceneLoaded;
-        // Runs on GameState's object, so StopAllCoroutines in Update does not stop this sequence.
-        GameState.Instance.StartCoroutine(EnableImage());
+        // Runs on this object, so the skip's StopAllCoroutines in Update also stops this sequence.
+        StartCoroutine(EnableImage());
     }
 
     private void OnDisable() {
@@ -303,7 +303,7 @@ public class AnimationHandler : MonoBehaviour {
             // The move ends only when both the position is within 0.01 and the rotation within 0.1
             // degrees, so Lerp, which slows near the end, must also settle.
             if (Vector3.Distance(_camera.transform.position, _moveTo) < 0.01f) {
-                if (Vector3.Distance(_camera.transform.rotation.eulerAngles, _rotation.eulerAngles) < 0.1f) {
+                if (Quaternion.Angle(_camera.transform.rotation, _rotation) < 0.1f) {
                     Debug.Log("Moved Camera to " + _moveTo);
                     _moveCamera = false;
 

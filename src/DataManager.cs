@@ -31,9 +31,8 @@ public abstract class DataManager<T> : MonoBehaviour
         _fileName = fileName;
         _fileExtension = extension;
         _data = data;
-        // Kept only as a reference, so Reset hands back this same object, including any changes
-        // made to it since construction.
-        _resetData = data;
+        // Kept as a copy, so the changes that the game makes to the data do not reach it.
+        _resetData = Copy(data);
     }
 
     protected T Load()
@@ -44,9 +43,8 @@ public abstract class DataManager<T> : MonoBehaviour
             // The binder restricts deserialized types to ones found in the assembly that defines
             // T or in the core library. Any other type in the file throws instead of loading.
             bf.Binder = new SaveDataBinder();
-            FileStream stream = File.Open(GetPath(), FileMode.Open, FileAccess.Read);
-            _data = (T)bf.Deserialize(stream);
-            stream.Close();
+            using (FileStream stream = File.Open(GetPath(), FileMode.Open, FileAccess.Read))
+                _data = (T)bf.Deserialize(stream);
         }
         // When no file exists, the current in-memory value is returned unchanged.
         return _data;
@@ -57,9 +55,8 @@ public abstract class DataManager<T> : MonoBehaviour
         BinaryFormatter bf = new BinaryFormatter();
         // OpenOrCreate does not truncate, so bytes from a longer earlier save can remain after the
         // new data.
-        FileStream stream = File.Open(GetPath(), FileMode.OpenOrCreate, FileAccess.Write);
-        bf.Serialize(stream, _data);
-        stream.Close();
+        using (FileStream stream = File.Open(GetPath(), FileMode.OpenOrCreate, FileAccess.Write))
+            bf.Serialize(stream, _data);
     }
 
     public void Delete()
@@ -73,7 +70,16 @@ public abstract class DataManager<T> : MonoBehaviour
     public virtual void Reset()
     {
         Delete();
-        Data = _resetData;
+        // A new copy each time, so a later reset is not changed by the game either.
+        Data = Copy(_resetData);
+    }
+
+    private static T Copy(T data)
+    {
+        MemoryStream stream = new MemoryStream();
+        new BinaryFormatter().Serialize(stream, data);
+        stream.Position = 0;
+        return (T)new BinaryFormatter().Deserialize(stream);
     }
 
     protected string GetPath()

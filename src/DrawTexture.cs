@@ -153,6 +153,7 @@ public class DrawTexture : MonoBehaviour, IPointerClickHandler,  IDragHandler, I
 			BGColorB = _backgroundColor.b,
 			BGColorA = _backgroundColor.a
 		};
+		Destroy(saveTexture);
 		_dummy.SetDataByBodyPart(data, _drawObjectData.BodyPart);
 
 		UnloadScene();
@@ -210,10 +211,12 @@ public class DrawTexture : MonoBehaviour, IPointerClickHandler,  IDragHandler, I
 			}
 		}
 
+		// A fully clear canvas leaves xMin = width and xMax = 0; it is then kept whole.
+		if (xMin > xMax) { xMin = 0; yMin = 0; xMax = width - 1; yMax = height - 1; }
+
 		int widthFinal = xMax - xMin + 1;
 		int heightFinal = yMax - yMin + 1;
 
-		// A fully clear canvas leaves xMin = width and xMax = 0, giving a width of 1 - width.
 		Color[] final = texture.GetPixels(xMin, yMin, widthFinal, heightFinal);
 
 		Texture2D postTexture = new Texture2D(widthFinal, heightFinal, TextureFormat.ARGB32, false);
@@ -242,6 +245,10 @@ public class DrawTexture : MonoBehaviour, IPointerClickHandler,  IDragHandler, I
 		RawImage imageBackground = tBg.GetComponent<RawImage>();
 		imageBackground.color = color;
 		imageBackground.texture = null;
+	}
+
+	private void OnDestroy() {
+		Destroy(Texture);
 	}
 
 	private void Update() {

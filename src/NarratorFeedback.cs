@@ -21,19 +21,14 @@ public class NarratorFeedback : MonoBehaviour
     {
         _stopWatch = new Stopwatch();
         _stopWatch.Start();
-    }
-
-    private void Start()
-    {
         StartCoroutine(GiveFeedback());
     }
 
     private void OnDisable()
     {
         _stopWatch.Stop();
-        // This passes a new iterator, not the one that Start began, so the running loop is not
-        // stopped by this call.
-        StopCoroutine(GiveFeedback());
+        // Each pass starts a new coroutine, so all are stopped; OnEnable starts the loop again.
+        StopAllCoroutines();
     }
 
     IEnumerator GiveFeedback()

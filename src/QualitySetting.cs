@@ -8,6 +8,8 @@ public class QualitySetting : MonoBehaviour {
     private void OnEnable() {
         qualities = QualitySettings.names;
         dropdownMenu = GetComponent<Dropdown>();
+        // The listener of an earlier enable goes, so each change is applied and saved once.
+        dropdownMenu.onValueChanged.RemoveAllListeners();
         dropdownMenu.options.Clear();
 
         // Attached before the value is set, so a restored level different from the current index

@@ -20,6 +20,8 @@ public class ResolutionChange : MonoBehaviour {
         resolutions = list2.ToArray();
 
         dropdownMenu = GetComponent<Dropdown>();
+        // The listener of an earlier enable goes, so each change is applied and saved once.
+        dropdownMenu.onValueChanged.RemoveAllListeners();
         dropdownMenu.options.Clear();
 
         for (int i = 0; i < resolutions.Length; i++) {

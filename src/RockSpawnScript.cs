@@ -35,6 +35,7 @@ public class RockSpawnScript : MonoBehaviour
         // Reading .material makes a separate copy for each rock, so the shared physic material is
         // not changed.
         _spawnedRock.GetComponent<Collider>().material.dynamicFriction = 0.01f;
+        Destroy(_spawnedRock.GetComponent<Collider>().material, DestroyAfterSeconds);
         Destroy(_spawnedRock, DestroyAfterSeconds);
         yield return new WaitForSeconds(RespawnAfter);
         StartCoroutine(SpawnRock());

@@ -162,8 +162,7 @@ public class SelectDummy : MonoBehaviour {
     public void CharacterCreation()
     {
         SceneManager.LoadSceneAsync("CharacterCreation", LoadSceneMode.Additive);
-        // The unload handler is added again on every entry and never removed, so several copies
-        // can be subscribed.
+        // Added on every entry; SceneUnloaded removes it when the CharacterCreation scene unloads.
         SceneManager.sceneUnloaded += SceneUnloaded;
         closeWarning();
         // Selection stays blocked until the CharacterCreation scene is unloaded.
@@ -172,6 +171,7 @@ public class SelectDummy : MonoBehaviour {
 
     private void SceneUnloaded(Scene scene) {
         if (scene.name.Equals("CharacterCreation")) {
+            SceneManager.sceneUnloaded -= SceneUnloaded;
             _canSelect = true;
         }
     }

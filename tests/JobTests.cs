@@ -129,11 +129,13 @@ public class JobTests : GameTest {
         TextWriter console = Console.Out;
         var log = new StringWriter();
         Console.SetOut(log);
-        try { Do("click Done", "press E", "press Return", "click Done"); } finally { Console.SetOut(console); }
+        // A part saved blank keeps its whole canvas.
+        try { Do("click ArmsPreview", "click Save", "click Done", "press E", "press Return", "click Done"); } finally { Console.SetOut(console); }
         Assert.DoesNotContain("Exception", log.ToString());
         Do("press E", "press Return");
         Assert.Equal("[painted 98x49]", Shown("Head"));
         Assert.Equal("[painted 98x49]", Shown("Torso"));
+        Assert.Equal("[painted 128x256]", Shown("Arms"));
     }
 
     static float Behind(BzFreeLookCam cam) { return Vector3.Distance(Camera.main.transform.position, cam.Pivot.position); }
@@ -294,6 +296,14 @@ public class JobTests : GameTest {
         Assert.Contains("SubtitleLine(Clone): \"" + Subtitles.GetSubtitle("007") + "\"", Program.Show());
         Do("hold W 1.5");
         Assert.True(WaitFor(() => new[] { "Negative", "Neutral", "Positive" }.Any(m => Narrating()?.StartsWith(m) == true), 31));
+
+        // Disabled, the narrator gives no feedback; enabled again, it does.
+        NarratorFeedback feedback = UnityEngine.Object.FindObjectOfType<NarratorFeedback>();
+        Do("wait 2.1");
+        feedback.enabled = false;
+        Assert.False(WaitFor(() => SoundManager.Instance.Narrator.isPlaying, 31));
+        feedback.enabled = true;
+        Assert.True(WaitFor(() => SoundManager.Instance.Narrator.isPlaying, 31));
     }
 
     [Fact]

@@ -47,12 +47,17 @@ public class RuleTests : GameTest {
     }
 
     [Fact]
-    public void Reset_deletes_the_file_but_GameState_writes_its_defaults() {
+    public void Reset_deletes_the_file_and_gives_back_the_defaults_but_GameState_writes_them() {
         Application.dataPath = Dir;
         var probe = new Probe<GameStateData>();
+        probe.Data.Timer = 500;
         probe.Save();
         probe.Reset();
         Assert.False(File.Exists(Path.Combine(States, "Probe.dat")));
+        Assert.Equal(0, probe.Data.Timer);
+        probe.Data.Timer = 7;
+        probe.Reset();
+        Assert.Equal(0, probe.Data.Timer);
 
         SavedAt(Region.Nature);
         Start();
@@ -268,12 +273,18 @@ public class RuleTests : GameTest {
     }
 
     [Theory]
+    [InlineData(1.5f, true)] // logo still showing, its fade not yet set up
     [InlineData(2.1f, true)] // logo still showing
     [InlineData(5.8f, false)] // logo faded
-    public void Accept_skips_the_intro_only_while_the_logo_shows(float at, bool skips) {
+    public void Accept_skips_the_intro_only_while_the_logo_shows_and_the_camera_stays_at_the_selection(float at, bool skips) {
         Start();
         Do("click Play", "wait " + at, "press Return", "wait 1.2");
         Assert.Equal(skips, Shown("ChooseHint") != null);
+        // Some 1000 s in the selection, with game time 50 times as fast and physics in 1 s steps.
+        Time.timeScale = 50;
+        Time.fixedDeltaTime = 1;
+        try { Do("wait 20"); } finally { Time.timeScale = 1; Time.fixedDeltaTime = 0.02f; }
+        Near(new Vector3(-34, 2.12f, -9.31f), GameObject.Find("Main Camera").transform.position, 0.05f);
     }
 
     [Fact]

@@ -275,7 +275,6 @@ namespace UnityEngine {
         private static float WrapDegrees(double a) {
             a %= 360.0;
             if (a < 0) a += 360.0;
-            if (a > 360.0 - 1e-4 || a < 1e-4) a = 0.0; // snap float noise around 0/360
             return (float)a;
         }
 
