@@ -280,10 +280,11 @@ public class RuleTests : GameTest {
         Start();
         Do("click Play", "wait " + at, "press Return", "wait 1.2");
         Assert.Equal(skips, Shown("ChooseHint") != null);
-        // Some 1000 s in the selection, with game time 50 times as fast and physics in 1 s steps.
+        // Some 1000 s in the selection, with game time 50 times as fast and physics in 1 s steps;
+        // the engine's reset after the test sets both back.
         Time.timeScale = 50;
         Time.fixedDeltaTime = 1;
-        try { Do("wait 20"); } finally { Time.timeScale = 1; Time.fixedDeltaTime = 0.02f; }
+        Do("wait 20");
         Near(new Vector3(-34, 2.12f, -9.31f), GameObject.Find("Main Camera").transform.position, 0.05f);
     }
 

@@ -354,6 +354,6 @@ namespace UnityEngine {
             frameDelta = Engine.FrameTime * timeScale;
             time += frameDelta;
         }
-        internal static void Reset() { time = 0; frameCount = 0; timeScale = 1; frameDelta = 0; }
+        internal static void Reset() { time = 0; frameCount = 0; timeScale = 1; fixedDeltaTime = 0.02f; frameDelta = 0; }
     }
 }
